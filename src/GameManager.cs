@@ -63,12 +63,12 @@ public class GameManager : SingletonMono<GameManager> {
 		// A mute value of 1 means music off; the same "mute" key is read by HomeManager, so the
 		// setting is shared.
 		mute = PlayerPrefs.GetInt ("mute", 0);
+		this.GetComponent<AudioSource> ().clip = c;
 		if (mute == 1) {
 			this.GetComponent<AudioSource> ().Stop ();
 			btnSound.SetActive (true);
 			btnMute.SetActive (false);
 		} else {
-			this.GetComponent<AudioSource> ().clip = c;
 			this.GetComponent<AudioSource> ().Play ();			
 			this.GetComponent<AudioSource> ().loop=true;
 			btnSound.SetActive (false);
